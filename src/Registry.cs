@@ -72,9 +72,8 @@ namespace HelpLibManagerLauncher
             RetVal = RegOpenKeyEx(GetRegistryKeyHandle(ParentKey), ref SubKeyName, 0, Access | (int)Options, ref SubKeyHandle);
             if (RetVal != 0)
             {
-                // Built right after the failed call so it picks up the last Win32 error recorded
-                // for it.
-                Win32Exception Win32Ex = new System.ComponentModel.Win32Exception();
+                // RegOpenKeyEx returns its error code rather than setting the last Win32 error.
+                Win32Exception Win32Ex = new System.ComponentModel.Win32Exception(RetVal);
                 throw new Exception("OpenSubKey: Exception encountered opening key", Win32Ex);
             }
             // The opened handle is wrapped with ownsHandle false, so disposing the returned key

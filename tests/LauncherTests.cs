@@ -51,5 +51,13 @@ namespace HelpLibManagerLauncher.Tests
                 }
             }
         }
+
+        [Fact]
+        public void OpenSubKeyRefusesNullParent()
+        {
+            Exception Ex = Assert.Throws<Exception>(() =>
+                    Registry.OpenSubKey(null, "SOFTWARE", false, Registry.RegWow64Options.None));
+            Assert.Equal("OpenSubKey: Parent key is not open", Ex.Message);
+        }
     }
 }
