@@ -43,6 +43,11 @@ namespace HelpLibManagerLauncher.Tests
             {
                 try
                 {
+                    // The copy carries its name only once exec has run in the new process.
+                    for (int i = 0; i < 500 && Process.GetProcessesByName("HelpLibManager").Length == 0; i++)
+                    {
+                        System.Threading.Thread.Sleep(10);
+                    }
                     Assert.Equal(3, RunLauncher("/product", "VS", "/version", "100", "/locale", "en-US"));
                 }
                 finally
