@@ -53,6 +53,7 @@ namespace HelpLibManagerLauncher.Tests
                 finally
                 {
                     Hlm.Kill();
+                    Hlm.WaitForExit();
                 }
             }
         }
