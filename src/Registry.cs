@@ -50,7 +50,7 @@ namespace HelpLibManagerLauncher
             [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey,
             int ulOptions,
             int samDesired,
-            ref int phkResult);
+            ref IntPtr phkResult);
 
         public static RegistryKey OpenSubKey(
             RegistryKey ParentKey,
@@ -66,7 +66,7 @@ namespace HelpLibManagerLauncher
             int RetVal;
             int Access = (int)RegistryRights.ReadKey;
             if (Writeable) Access = (int)RegistryRights.WriteKey;
-            int SubKeyHandle = 0;
+            IntPtr SubKeyHandle = IntPtr.Zero;
             // Access rights and the view flag share one mask; write access replaces read access
             // rather than adding to it.
             RetVal = RegOpenKeyEx(GetRegistryKeyHandle(ParentKey), ref SubKeyName, 0, Access | (int)Options, ref SubKeyHandle);
@@ -76,9 +76,8 @@ namespace HelpLibManagerLauncher
                 Win32Exception Win32Ex = new System.ComponentModel.Win32Exception(RetVal);
                 throw new Exception("OpenSubKey: Exception encountered opening key", Win32Ex);
             }
-            // The opened handle is wrapped with ownsHandle false, so disposing the returned key
-            // does not close it.
-            return PointerToRegistryKey(new IntPtr(SubKeyHandle), Writeable, false);
+            // The returned key owns the opened handle, so disposing it closes the handle.
+            return PointerToRegistryKey(SubKeyHandle, Writeable, true);
         }
 
         /// <summary>
