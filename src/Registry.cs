@@ -73,8 +73,7 @@ namespace HelpLibManagerLauncher
             if (RetVal != 0)
             {
                 // RegOpenKeyEx returns its error code rather than setting the last Win32 error.
-                Win32Exception Win32Ex = new System.ComponentModel.Win32Exception(RetVal);
-                throw new Exception("OpenSubKey: Exception encountered opening key", Win32Ex);
+                throw new Exception("OpenSubKey: Exception encountered opening key", new Win32Exception(RetVal));
             }
             // The returned key owns the opened handle, so disposing it closes the handle.
             return PointerToRegistryKey(SubKeyHandle, Writeable, true);
