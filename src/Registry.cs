@@ -87,7 +87,6 @@ namespace HelpLibManagerLauncher
             System.Reflection.ConstructorInfo SafeRegistryHandleConstructor;
             System.Reflection.ConstructorInfo RegistryKeyConstructor;
             object RegistryKeyHandle;
-            RegistryKey RegistryKeyInstance;
             const BindingFlags InstanceFlags = BindingFlags.NonPublic | BindingFlags.Instance;
 
             SafeRegistryHandleConstructor =
@@ -97,8 +96,7 @@ namespace HelpLibManagerLauncher
             RegistryKeyHandle = SafeRegistryHandleConstructor.Invoke(new object[] { hKey, ownsHandle });
             RegistryKeyConstructor = typeof(Microsoft.Win32.RegistryKey).GetConstructor(
                     InstanceFlags, null, new Type[] { RegistryKeyHandle.GetType(), typeof(bool) }, null);
-            RegistryKeyInstance = (Microsoft.Win32.RegistryKey)RegistryKeyConstructor.Invoke(new object[] { RegistryKeyHandle, writable });
-            return RegistryKeyInstance;
+            return (Microsoft.Win32.RegistryKey)RegistryKeyConstructor.Invoke(new object[] { RegistryKeyHandle, writable });
         }
     }
 }
