@@ -69,7 +69,7 @@ namespace HelpLibManagerLauncher
 
                 Process Hlm = Process.Start(HlmPath, "\"" + string.Join("\" \"", args) + "\"");
                 Hlm.WaitForExit();
-                if (Hlm.ExitCode != 0)
+                if (Hlm.ExitCode != (int)exitCodes.OK)
                 {
                     Console.WriteLine("Help Library Manager exited with code {0} ({1})", Hlm.ExitCode, (exitCodes)Hlm.ExitCode);
                 }
